@@ -33,6 +33,7 @@ namespace MP8036multi
 
         private static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Console.ForegroundColor = ConsoleColor.Gray;
             MP8036multiDev = UsbDevice.OpenUsbDevice(MP8036multiFinder);
             // With no device the tool runs in demo mode: commands are still parsed and checked but
