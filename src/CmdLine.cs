@@ -127,6 +127,7 @@ namespace MP8036multi
             private static Boolean ConfigCmd(StringBuilder InputCmdLine, byte[] InArray)
             {
                 string[] CmdParts;
+                PWM_FLAG = false;
                 if (InputCmdLine.ToString().IndexOf(":") != -1)
                 {
                     // Only the first ':' or '=' splits the command. Any later separators are
@@ -224,10 +225,8 @@ namespace MP8036multi
                                     case 4:
                                         // If the PWM channel's stored function is 2, the mode
                                         // keyword is looked up in the type-0 table, and PWM_FLAG
-                                        // asks ConfigCmd to restore the type. PWMFunctions is
-                                        // indexed by the raw property number, without the -1 used
-                                        // elsewhere.
-                                        if (SearchedParams[TypeOfLineIndex] == 2 && PWMFunctions[SearchedParams[NumOfLineIndex] - 1, SearchedParams[NumOfPropertyIndex]] == 2)
+                                        // asks ConfigCmd to restore the type.
+                                        if (SearchedParams[TypeOfLineIndex] == 2 && PWMFunctions[SearchedParams[NumOfLineIndex] - 1, SearchedParams[NumOfPropertyIndex] - 1] == 2)
                                         {
                                             SearchedParams[TypeOfLineIndex] = 0;
                                             PWM_FLAG = true;
@@ -322,7 +321,7 @@ namespace MP8036multi
                 {
                     Index = GetIndexOf(KeyWords.GetFunctionCharValues(Language), InArray[TypeOfLineIndex], InString);
                     if (InArray[TypeOfLineIndex] == 2)
-                        PWMFunctions[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex]] = (byte)Index;
+                        PWMFunctions[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex] - 1] = (byte)Index;
                 }
 
                 if (Index == -1)

@@ -152,10 +152,10 @@ namespace MP8036multi
                 UserInput = Console.ReadLine();
                 if (UserInput.IndexOf(KeyWords.GetSysCMD(1, 1)) != -1)
                 {
-                    // Everything after the file-command keyword is taken as the path. The keyword
-                    // is searched anywhere in the line, but the cut assumes it starts at position
-                    // 0.
-                    string FilePath = UserInput.Substring(KeyWords.GetSysCMD(1, 1).Length);
+                    // Everything after the file-command keyword, less the spaces around it, is taken
+                    // as the path. The keyword is searched anywhere in the line, but the cut
+                    // assumes it starts at position 0.
+                    string FilePath = UserInput.Substring(KeyWords.GetSysCMD(1, 1).Length).Trim();
                     MP8036multiConfigFromFile(FilePath);
                 }
                 else
@@ -205,9 +205,8 @@ namespace MP8036multi
                 UserInput = Console.ReadLine();
                 if (UserInput != "ВЫХОД")
                 {
-                    // Only the text after the first dot is compared, so "fw.v2.bin" is refused
-                    // while "fw.bin" is accepted.
-                    if ((UserInput != "ВЫХОД") && ((UserInput.IndexOf(".") != -1) && (UserInput.Substring(UserInput.IndexOf(".") + 1) == "bin")))
+                    // Only the text after the last dot is compared, so "fw.v2.bin" is accepted.
+                    if ((UserInput != "ВЫХОД") && ((UserInput.IndexOf(".") != -1) && (UserInput.Substring(UserInput.LastIndexOf(".") + 1) == "bin")))
                     {
                         try
                         {
@@ -343,9 +342,9 @@ namespace MP8036multi
 
         private static void MP8036multiConfigFromFile(string FilePath)
         {
-            // Same extension rule as firmware files: the text after the first dot must be exactly
+            // Same extension rule as firmware files: the text after the last dot must be exactly
             // "txt".
-            if ((FilePath.IndexOf(".") != -1) && (FilePath.Substring(FilePath.IndexOf(".") + 1) == "txt"))
+            if ((FilePath.IndexOf(".") != -1) && (FilePath.Substring(FilePath.LastIndexOf(".") + 1) == "txt"))
             {
                 try
                 {
