@@ -145,17 +145,17 @@ namespace MP8036multi
         private static void MP8036multiConfiguration()
         {
             string UserInput = "";
-            // The loop ends on the exit keyword. Console.ReadLine returns null at end of input,
-            // and IndexOf on that null would throw.
+            // The loop ends on the exit keyword, or at end of input, where Console.ReadLine
+            // returns null.
             while (UserInput != KeyWords.GetSysCMD(0, 1))
             {
-                UserInput = Console.ReadLine();
+                UserInput = Console.ReadLine() ?? KeyWords.GetSysCMD(0, 1);
                 if (UserInput.IndexOf(KeyWords.GetSysCMD(1, 1)) != -1)
                 {
                     // Everything after the file-command keyword, less the spaces around it, is taken
-                    // as the path. The keyword is searched anywhere in the line, but the cut
-                    // assumes it starts at position 0.
-                    string FilePath = UserInput.Substring(KeyWords.GetSysCMD(1, 1).Length).Trim();
+                    // as the path. The keyword is searched anywhere in the line, and the cut
+                    // starts where it is found.
+                    string FilePath = UserInput.Substring(UserInput.IndexOf(KeyWords.GetSysCMD(1, 1)) + KeyWords.GetSysCMD(1, 1).Length).Trim();
                     MP8036multiConfigFromFile(FilePath);
                 }
                 else
@@ -202,7 +202,7 @@ namespace MP8036multi
             // Exit from firmware mode uses a literal keyword rather than KeyWords.
             while (UserInput != "ВЫХОД")
             {
-                UserInput = Console.ReadLine();
+                UserInput = Console.ReadLine() ?? "ВЫХОД";
                 if (UserInput != "ВЫХОД")
                 {
                     // Only the text after the last dot is compared, so "fw.v2.bin" is accepted.
@@ -254,6 +254,9 @@ namespace MP8036multi
                                     // 65536 blocks, about 3.9 MB.
                                     AddrPtr = (ushort) (AddrPtr + 1);
                                     byte USBErrorCnt = 0;
+                                    // The reply is read into Cmd, so a refused block is resent
+                                    // from this copy.
+                                    byte[] Block = (byte[]) Cmd.Clone();
                                     MP8036multiUSBReaderError = ErrorCode.NotSupported;
                                     MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
                                     // A NotSupported write result gets exactly one retry.
@@ -286,17 +289,16 @@ namespace MP8036multi
                                     }
                                     if (Cmd[0] == 0xeb)
                                     {
-                                        // The rejected block is resent from Cmd, which the read
-                                        // has already overwritten with the reply. The error count
-                                        // carries over from the wait above, so fewer than four
-                                        // resends may remain.
+                                        // The rejected block is resent from its copy, up to four
+                                        // times, counted afresh after the wait above.
+                                        USBErrorCnt = 0;
                                         while ((Cmd[0] != 0xae) && (USBErrorCnt < 4))
                                         {
                                             MP8036multiUSBReaderError = ErrorCode.NotSupported;
-                                            MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                                            MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, 0x1388, out LenWriteOut);
                                             if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
                                             {
-                                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, 0x1388, out LenWriteOut);
                                             }
                                             MP8036multiUSBWriterError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                             if ((MP8036multiUSBWriterError != ErrorCode.None) || (Cmd[0] == 0xeb))
@@ -384,10 +386,14 @@ namespace MP8036multi
             string UserInput = "";
             byte[] Cmd = new byte[0x30];
             // Command 8 with sub-command 0 asks for the sensor table. If the send fails it returns
-            // null, and the indexing below throws.
+            // null, and the menu is left.
             Cmd[0] = 8;
             Cmd[1] = 0;
             Cmd = MP8036multiSendCmd(Cmd);
+            if (Cmd == null)
+            {
+                return;
+            }
             // Reply byte 0 is shown through info message 6. Bytes 1..14 are seven sensor pairs of
             // (0x28 when present, status 0/1/other).
             Messages.Info(KeyWords.GetInfoMessage(6, 1), Cmd[0]);
@@ -436,7 +442,7 @@ namespace MP8036multi
             Messages.SetWorkColor();
             while (UserInput != EscStr)
             {
-                UserInput = Console.ReadLine();
+                UserInput = Console.ReadLine() ?? EscStr;
                 if (UserInput != EscStr)
                 {
                     StringBuilder UserInputStr = new StringBuilder(UserInput);
@@ -479,6 +485,10 @@ namespace MP8036multi
                             {
                                 byte[] Buffer = new byte[0x30];
                                 Buffer = MP8036multiSendCmd(Cmd);
+                                if (Buffer == null)
+                                {
+                                    continue;
+                                }
                                 if (Cmd[1] == 5)
                                 {
                                     for (byte i = 0; i < 8; i = (byte) (i + 1))
@@ -574,7 +584,7 @@ namespace MP8036multi
             Messages.SetWorkColor();
             while (UserInput != EscStr)
             {
-                UserInput = Console.ReadLine();
+                UserInput = Console.ReadLine() ?? EscStr;
                 if (UserInput != EscStr)
                 {
                     StringBuilder UserInputStr = new StringBuilder(UserInput);
@@ -618,11 +628,15 @@ namespace MP8036multi
                                 byte ADCChar = 0;
                                 byte[] CmdRes = new byte[0x30];
                                 CmdRes = MP8036multiSendCmd(Cmd);
+                                // A failed send returns null, and nothing is shown.
+                                if (CmdRes == null)
+                                {
+                                    continue;
+                                }
                                 for (ADCChar = 0; ADCChar < 4; ADCChar = (byte) (ADCChar + 1))
                                 {
                                     // A little-endian 32-bit value in units of 1/10000: 52345
-                                    // prints as 5.2345. A failed send returns null, and the
-                                    // indexing here throws.
+                                    // prints as 5.2345.
                                     ReceivedADCValue |= ((uint) CmdRes[ADCChar]) << (8 * ADCChar);
                                 }
                                 double ADCValue = (double) ReceivedADCValue;

@@ -1,10 +1,13 @@
 namespace MP8036multi.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.Threading;
     using Xunit;
     using static DeviceStandIn;
+    using static ScriptedDevice;
     using static ProgramRunner;
 
     /// <summary>
@@ -17,6 +20,7 @@ namespace MP8036multi.Tests
         private const string ClockNotSet = "Время и дата не установлены";
         private const string Done = "Выполнено!";
         private const string WrongCommand = "Ошибка!!! Неверно указана команда";
+        private const string Lost = "Ошибка!!! Устройство не подключено. Подключите устройство и повторите команду.";
         private static readonly string Query = Hex(48, 10, 160);
 
         [Fact]
@@ -126,6 +130,58 @@ namespace MP8036multi.Tests
                 byte[] Received = Blocks.SelectMany(Block => Block.Skip(4).Take(Block[1])).ToArray();
                 Assert.Equal(Firmware.Concat(new byte[] { 0xFF, 0xFF }), Received);
             }
+        }
+
+        [Fact]
+        public void MenusOutliveALostDevice()
+        {
+            byte[] ConfigReply = Reply(0xA2, 0x12, 0xFF, 0xFF, 0xFF, 0xFF);
+            // The link closes at the sensor table request: the menu is left.
+            using (ScriptedDevice Device = new ScriptedDevice(Packet => (Packet[0] == 10) ? ConfigReply : null))
+            {
+                Assert.Equal(new[] { ConfigMode, Version, ClockNotSet, Lost }, Lines(Device.Run("ДАТЧИКИ ТЕМПЕРАТУРЫ\nВЫХОД\n")));
+            }
+            // The link closes at the first measurement: the menu goes on.
+            using (ScriptedDevice Device = new ScriptedDevice(Packet => (Packet[0] == 10) ? ConfigReply : ((Packet[1] == 0) ? Reply() : null)))
+            {
+                string[] Output = Lines(Device.Run("ДАТЧИКИ ТЕМПЕРАТУРЫ\n4 3\n5 3\nВЫХОД\nВЫХОД\n"));
+                Assert.Equal(new[] { Lost, Lost, "выход из меню датчиков температуры" }, Output.Skip(Output.Length - 3));
+            }
+            using (ScriptedDevice Device = new ScriptedDevice(Packet => (Packet[0] == 10) ? ConfigReply : null))
+            {
+                string[] Output = Lines(Device.Run("АЦП\n3 1\nВЫХОД\nВЫХОД\n"));
+                Assert.Equal(new[] { Lost, "выход из меню АЦП" }, Output.Skip(Output.Length - 2));
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdateResendsARefusedBlock()
+        {
+            string Folder = NewFolder();
+            byte[] Firmware = new byte[120];
+            new Random(8036).NextBytes(Firmware);
+            File.WriteAllBytes(Path.Combine(Folder, "fw.bin"), Firmware);
+            List<byte[]> Blocks = new List<byte[]>();
+            // Each block is refused when it first comes, block 1 only after five read timeouts of
+            // 5 s, and taken when it comes again unchanged.
+            using (ScriptedDevice Device = new ScriptedDevice(Packet =>
+            {
+                if (Packet[0] != 0xFF)
+                {
+                    return Reply((Packet[0] == 10) ? (byte)0xA1 : (byte)0xEB);
+                }
+                Blocks.Add(Packet);
+                if (Blocks.Count == 3)
+                {
+                    Thread.Sleep(27500);
+                }
+                return Reply(((Blocks.Count % 2) == 0) && Packet.SequenceEqual(Blocks[Blocks.Count - 2]) ? (byte)0xAE : (byte)0xEB);
+            }))
+            {
+                Assert.EndsWith("\rПО MP8036multi успешно обновлено.", Lines(Device.Run("fw.bin\nВЫХОД\n", Folder))[3]);
+            }
+            Assert.Equal(new[] { 0, 0, 1, 1 }, Blocks.Select(Block => Block[2] | (Block[3] << 8)));
+            Assert.All(Blocks, Block => Assert.Equal(Firmware.Skip(60 * Block[2]).Take(60), Block.Skip(4).Take(Block[1])));
         }
     }
 }
