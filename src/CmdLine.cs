@@ -128,7 +128,8 @@ namespace MP8036multi
             {
                 string[] CmdParts;
                 PWM_FLAG = false;
-                if (InputCmdLine.ToString().IndexOf(":") != -1)
+                if (InputCmdLine.ToString().IndexOf(":") != -1 &&
+                    (InputCmdLine.ToString().IndexOf("=") == -1 || InputCmdLine.ToString().IndexOf(":") < InputCmdLine.ToString().IndexOf("=")))
                 {
                     // Only the first ':' or '=' splits the command. Any later separators are
                     // joined back into the right part, so time values like 12:30 survive.
@@ -640,18 +641,9 @@ namespace MP8036multi
                 double ForFracPart = DoubleValue - ForIntPart;
 
                 IntPart = Convert.ToInt32(ForIntPart);
-                // The fraction is scaled to the given digit count and then trailing zeros are
-                // stripped. For example 0.5 with 4 digits gives 5000, which becomes 5, so 0.5 and
-                // 0.05 (500, also 5) both send 5.
+                // The fraction is scaled to the given digit count. For example 0.5 with 4 digits
+                // gives 5000 and 0.05 gives 500.
                 FracPart = Convert.ToInt32(ForFracPart * Math.Pow(10, NumOfFracSigns));
-                for (byte i = 0; i < NumOfFracSigns; i++)
-                {
-                    if (FracPart % Convert.ToUInt32(Math.Pow(10, NumOfFracSigns - 1 - i)) == 0)
-                    {
-                        FracPart = FracPart / Convert.ToInt32(Math.Pow(10, NumOfFracSigns - 1 - i));
-                        break;
-                    }
-                }
 
             }
             private static bool ParseCondition(string RightPartString, byte[] InArray)
@@ -959,9 +951,8 @@ namespace MP8036multi
                         {
                             if (!ParseByteValue(NumsStrWSep[i], 1, 7, out Nums[i]))
                                 return false;
-                            // Duplicate days add the same bit twice and carry into the next bit,
-                            // so each day should appear once.
-                            InArray[ConditionDataIndex] = (byte)(InArray[ConditionDataIndex] + (1 << Nums[i]));
+                            // A day given twice sets its bit once.
+                            InArray[ConditionDataIndex] = (byte)(InArray[ConditionDataIndex] | (1 << Nums[i]));
                         }
                     }
                     else

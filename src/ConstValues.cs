@@ -118,7 +118,7 @@ namespace MP8036multi
         public const double sTosCoef = 1;
         public const double msTosCoef = 0.001;
         public const double mcsTosCoef = 0.000001;
-        public const double nsTosCoef = 0.000001;
+        public const double nsTosCoef = 0.000000001;
 
         /// <summary>
         /// PWM limits follow from this core clock and the two 16-bit timer registers.

@@ -39,13 +39,17 @@ namespace MP8036multi
                     {
                         if (CurStrPart.Equals(")"))
                         {
-                            // Pops back to the matching "(". Without one, the stack simply empties
-                            // and the missing bracket is not reported.
+                            // Pops back to the matching "(". Without one, the stack simply empties,
+                            // keeping every operator, and the missing bracket is not reported.
                             Oper = LocalOperStack.Pop();
                             while ((Oper != "(") && (LocalOperStack.Count > 0))
                             {
                                 Out.Add(Oper);
                                 Oper = LocalOperStack.Pop();
+                            }
+                            if (Oper != "(")
+                            {
+                                Out.Add(Oper);
                             }
                         }
                         else

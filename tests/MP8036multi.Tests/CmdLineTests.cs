@@ -52,8 +52,9 @@ namespace MP8036multi.Tests
             Assert.Equal(new byte[] { 1, 0, 1, 0, 3, 0, 1 }, Head("ВЫХОД1.РЕЖИМ1.СОСТОЯНИЕ=1", 7));
             Assert.Equal(new byte[] { 4, 1, 0, 0, 0, 0, 2 }, Head("АЦП2.ФУНКЦИЯ=ДИСКРЕТНЫЙ_ВХОД", 7));
             Assert.Equal(new byte[] { 3, 0, 0, 0, 0, 0, 4 }, Head("ШИМ1.РЕЖИМ_ПО_УМОЛЧАНИЮ=5", 7));
-            // ADC limits: integer part, then four fraction digits with trailing zeros dropped.
-            Assert.Equal(new byte[] { 4, 0, 0, 1, 0, 0, 100, 0, 5, 0 }, Head("АЦП1.МИНИМУМ=100.5", 10));
+            // ADC limits: integer part, then the fraction in ten-thousandths, so .5 and .05 differ.
+            Assert.Equal(new byte[] { 4, 0, 0, 1, 0, 0, 100, 0, 0x88, 0x13 }, Head("АЦП1.МИНИМУМ=100.5", 10));
+            Assert.Equal(new byte[] { 1, 0, 0xF4, 0x01 }, Parse("АЦП1.МИНИМУМ=1.05").Skip(6).Take(4));
             Assert.Equal(new byte[] { 7, 0, 0, 0, 0, 0, 0x80, 0x25, 0, 0 }, Head("ПОРТ1.СКОРОСТЬ=9600", 10));
             Assert.Contains("Неверно задан номер параметра \"РЕЛЕ\"", Refused("РЕЛЕ5.РЕЖИМ1.СОСТОЯНИЕ=ВКЛЮЧЕНО"));
             Assert.Contains("Неверно задан номер параметра \"РЕЖИМ\"", Refused("РЕЛЕ1.РЕЖИМ9.СОСТОЯНИЕ=ВКЛЮЧЕНО"));
@@ -127,6 +128,8 @@ namespace MP8036multi.Tests
         {
             // Operator "=" is 3; the condition type goes up by 1 and the condition number down.
             Assert.Equal(new byte[] { 1, 0, 1, 0, 7, 0, 7, 0, 3, 12, 30 }, Head("ВЫХОД1.РЕЖИМ1.УСЛОВИЕ1:ВРЕМЯ=12:30", 11));
+            // Written with "=" after the condition number, the time's colon stays in the value.
+            Assert.Equal(new byte[] { 1, 0, 1, 3, 7, 0, 7, 0, 3, 12, 30 }, Head("ВЫХОД1.РЕЖИМ4.УСЛОВИЕ1=ВРЕМЯ=12:30", 11));
             // A date range: operator 3 becomes 9, and a missing year is 0xAA.
             Assert.Equal(new byte[] { 9, 1, 5, 0xAA, 31, 5, 0xAA }, Parse("ВЫХОД1.РЕЖИМ1.УСЛОВИЕ2:ДАТА=1.5...31.5").Skip(8).Take(7));
             Assert.Equal(new byte[] { 3, 1, 5, 26 }, Parse("ВЫХОД1.РЕЖИМ1.УСЛОВИЕ3:ДАТА=01.05.26").Skip(8).Take(4));
