@@ -128,8 +128,8 @@ namespace MP8036multi
             {
                 string[] CmdParts;
                 PWM_FLAG = false;
-                if (InputCmdLine.ToString().IndexOf(":") != -1 &&
-                    (InputCmdLine.ToString().IndexOf("=") == -1 || InputCmdLine.ToString().IndexOf(":") < InputCmdLine.ToString().IndexOf("=")))
+                int SeparatorIndex = InputCmdLine.ToString().IndexOfAny(new char[] { ':', '=' });
+                if (SeparatorIndex != -1 && InputCmdLine[SeparatorIndex] == ':')
                 {
                     // Only the first ':' or '=' splits the command. Any later separators are
                     // joined back into the right part, so time values like 12:30 survive.
