@@ -65,9 +65,9 @@ namespace MP8036multi
                 int LenWriteOut = 0;
                 int LenReadOut = 0;
                 MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
-                // The read status overwrites the write status and neither is checked; a failed
-                // read leaves Cmd[0] at 10, which matches neither mode, so the tool just closes.
-                MP8036multiUSBWriterError = MP8036multiReader.Read(Cmd, 0x4e20, out LenReadOut);
+                // Neither status is checked; a failed read leaves Cmd[0] at 10, which matches
+                // neither mode, so the tool just closes.
+                MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x4e20, out LenReadOut);
                 if (Cmd[0] == 0xa1)
                 {
                     Messages.Info(KeyWords.GetInfoMessage(1, 1));
@@ -223,7 +223,7 @@ namespace MP8036multi
                                 // Command 1 is sent once before the data blocks; its reply is read
                                 // but not checked.
                                 MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
-                                MP8036multiUSBWriterError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
+                                MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                 Cmd[0] = 0xff;
                                 FileReader.BaseStream.Position = 0L;
                                 ushort AddrPtr = 0;
@@ -270,14 +270,14 @@ namespace MP8036multi
                                     // with any other code keeps the loop going without a count.
                                     while ((USBErrorCnt < 10) && ((Cmd[0] != 0xae) && (Cmd[0] != 0xeb)))
                                     {
-                                        MP8036multiUSBWriterError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
-                                        if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
+                                        MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
+                                        if (MP8036multiUSBReaderError == ErrorCode.NotSupported)
                                         {
                                             // The response is read into Cmd, so Cmd[0] here is the
                                             // device's status.
                                             MP8036multiReader.ReadFlush();
                                         }
-                                        if (MP8036multiUSBWriterError != ErrorCode.None)
+                                        if (MP8036multiUSBReaderError != ErrorCode.None)
                                         {
                                             USBErrorCnt = (byte) (USBErrorCnt + 1);
                                         }
@@ -300,8 +300,8 @@ namespace MP8036multi
                                             {
                                                 MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, 0x1388, out LenWriteOut);
                                             }
-                                            MP8036multiUSBWriterError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
-                                            if ((MP8036multiUSBWriterError != ErrorCode.None) || (Cmd[0] == 0xeb))
+                                            MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
+                                            if ((MP8036multiUSBReaderError != ErrorCode.None) || (Cmd[0] == 0xeb))
                                             {
                                                 USBErrorCnt = (byte) (USBErrorCnt + 1);
                                             }
@@ -536,20 +536,20 @@ namespace MP8036multi
                 MP8036multiUSBReaderError = ErrorCode.NotSupported;
                 // Reads repeat until the marker arrives. A read reported as NotSupported flushes
                 // and retries with no limit; any other error returns null.
-                while ((MP8036multiUSBWriterError == ErrorCode.NotSupported) || (Result[0x2f] != 0xbc))
+                while ((MP8036multiUSBReaderError == ErrorCode.NotSupported) || (Result[0x2f] != 0xbc))
                 {
-                    MP8036multiUSBWriterError = MP8036multiReader.Read(Result, 0x4e20, out lenReadOut);
-                    if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
+                    MP8036multiUSBReaderError = MP8036multiReader.Read(Result, 0x4e20, out lenReadOut);
+                    if (MP8036multiUSBReaderError == ErrorCode.NotSupported)
                     {
                         MP8036multiReader.ReadFlush();
                     }
-                    if ((MP8036multiUSBWriterError != ErrorCode.None) && (MP8036multiUSBWriterError != ErrorCode.NotSupported))
+                    if ((MP8036multiUSBReaderError != ErrorCode.None) && (MP8036multiUSBReaderError != ErrorCode.NotSupported))
                     {
                         Messages.Error(1, KeyWords.GetErrorMessage(15, 1));
                         return null;
                     }
                 }
-                if (MP8036multiUSBWriterError == ErrorCode.None)
+                if (MP8036multiUSBReaderError == ErrorCode.None)
                 {
                     Messages.Success(KeyWords.GetSuccessMessage(0, 1));
                 }
