@@ -12,7 +12,7 @@ namespace MP8036multi
         /// Vendor ID 0x483, product ID 0xa1ae. Both modes are found by this one pair, and the mode
         /// is then asked for over the bulk endpoint.
         /// </summary>
-        private static UsbDeviceFinder MP8036multiFinder = new UsbDeviceFinder(0x483, 0xa1ae);
+        private static UsbDeviceFinder MP8036multiFinder = new UsbDeviceFinder(ConstValues.MP8036multi_VID, ConstValues.MP8036multi_PID);
         private static UsbDevice MP8036multiDev;
         private const byte Language = 1;
         private static UsbEndpointWriter MP8036multiWriter;
@@ -24,8 +24,8 @@ namespace MP8036multi
         private const byte ConfigurationMode = 0xa2;
         private static bool DemoMode = false;
         /// <summary>
-        /// 0x1388 ms is 5 s for writes and 0x4e20 ms is 20 s for reads. The calls below repeat
-        /// these as literals, so they must be changed in both places.
+        /// 5 s for writes and 20 s for reads; the firmware update waits 0x1388 ms, 5 s, for each
+        /// reply.
         /// </summary>
         private const int USBWriteTimeOut = 0x1388;
         private const int USBReadTimeOut = 0x4e20;
@@ -34,13 +34,13 @@ namespace MP8036multi
         private static void Main(string[] args)
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            Console.ForegroundColor = ConsoleColor.Gray;
+            Console.ForegroundColor = ConstValues.WorkColor;
             MP8036multiDev = UsbDevice.OpenUsbDevice(MP8036multiFinder);
             // With no device the tool runs in demo mode: commands are still parsed and checked but
             // never sent.
             if (MP8036multiDev == null)
             {
-                Messages.Info(KeyWords.GetInfoMessage(0, 1));
+                Messages.Info(KeyWords.GetInfoMessage(KeyWords.DemoModeInfoIndex, Language));
                 DemoMode = true;
                 MP8036multiConfiguration();
             }
@@ -59,25 +59,25 @@ namespace MP8036multi
                 MP8036multiWriter = MP8036multiDev.OpenEndpointWriter(WriteEndpointID.Ep01);
                 // The mode query reuses this one buffer for the reply, so Cmd[0] afterwards holds
                 // the device's answer, not the 10 that was sent.
-                byte[] Cmd = new byte[0x30];
-                Cmd[0] = 10;
-                Cmd[1] = 160;
+                byte[] Cmd = new byte[ConstValues.USBMesLen];
+                Cmd[0] = ConstValues.SystemCMD;
+                Cmd[1] = GetDevModeCMD;
                 int LenWriteOut = 0;
                 int LenReadOut = 0;
-                MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, USBWriteTimeOut, out LenWriteOut);
                 // Neither status is checked; a failed read leaves Cmd[0] at 10, which matches
                 // neither mode, so the tool just closes.
-                MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x4e20, out LenReadOut);
-                if (Cmd[0] == 0xa1)
+                MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, USBReadTimeOut, out LenReadOut);
+                if (Cmd[0] == FirmwareUpdateMode)
                 {
-                    Messages.Info(KeyWords.GetInfoMessage(1, 1));
+                    Messages.Info(KeyWords.GetInfoMessage(KeyWords.FirmUpdateModeInfoIndex, Language));
                     MP8036multiFirmwareUpdate();
                 }
                 else
                 {
-                    if (Cmd[0] == 0xa2)
+                    if (Cmd[0] == ConfigurationMode)
                     {
-                        Messages.Info(KeyWords.GetInfoMessage(2, 1));
+                        Messages.Info(KeyWords.GetInfoMessage(KeyWords.ConfigModeInfoIndex, Language));
                         Messages.SetInfoColor();
                         // High nibble is the major version and low nibble the minor: 0x23 prints
                         // v2.3.
@@ -147,34 +147,34 @@ namespace MP8036multi
             string UserInput = "";
             // The loop ends on the exit keyword, or at end of input, where Console.ReadLine
             // returns null.
-            while (UserInput != KeyWords.GetSysCMD(0, 1))
+            while (UserInput != KeyWords.GetSysCMD(KeyWords.SysExitIndex, Language))
             {
-                UserInput = Console.ReadLine() ?? KeyWords.GetSysCMD(0, 1);
-                if (UserInput.IndexOf(KeyWords.GetSysCMD(1, 1)) != -1)
+                UserInput = Console.ReadLine() ?? KeyWords.GetSysCMD(KeyWords.SysExitIndex, Language);
+                if (UserInput.IndexOf(KeyWords.GetSysCMD(KeyWords.SysConfFromFileIndex, Language)) != -1)
                 {
                     // Everything after the file-command keyword, less the spaces around it, is taken
                     // as the path. The keyword is searched anywhere in the line, and the cut
                     // starts where it is found.
-                    string FilePath = UserInput.Substring(UserInput.IndexOf(KeyWords.GetSysCMD(1, 1)) + KeyWords.GetSysCMD(1, 1).Length).Trim();
+                    string FilePath = UserInput.Substring(UserInput.IndexOf(KeyWords.GetSysCMD(KeyWords.SysConfFromFileIndex, Language)) + KeyWords.GetSysCMD(KeyWords.SysConfFromFileIndex, Language).Length).Trim();
                     MP8036multiConfigFromFile(FilePath);
                 }
                 else
                 {
                     // The sensor and ADC menus talk to the device directly, so demo mode sends
                     // them to the parser instead.
-                    if ((UserInput == KeyWords.GetSysCMD(3, 1)) && !DemoMode)
+                    if ((UserInput == KeyWords.GetSysCMD(KeyWords.SysDTIndex, Language)) && !DemoMode)
                     {
                         MP8036multiDTMenu();
                     }
                     else
                     {
-                        if ((UserInput == KeyWords.GetSysCMD(6, 1)) && !DemoMode)
+                        if ((UserInput == KeyWords.GetSysCMD(KeyWords.SysADCIndex, Language)) && !DemoMode)
                         {
                             MP8036multiADCMenu();
                         }
                         else
                         {
-                            if (UserInput != KeyWords.GetSysCMD(0, 1))
+                            if (UserInput != KeyWords.GetSysCMD(KeyWords.SysExitIndex, Language))
                             {
                                 ParseUserInput(UserInput);
                             }
@@ -187,7 +187,7 @@ namespace MP8036multi
         private static void ParseUserInput(string UserInput)
         {
             // Command packets are 0x30 (48) bytes; CmdLine.ParseCmd fills this buffer in place.
-            byte[] Cmd = new byte[0x30];
+            byte[] Cmd = new byte[ConstValues.USBMesLen];
             if (CmdLine.ParseCmd(UserInput, Cmd) && !DemoMode)
             {
                 MP8036multiSendCmd(Cmd);
@@ -196,7 +196,7 @@ namespace MP8036multi
 
         private static void MP8036multiFirmwareUpdate()
         {
-            Messages.Info(KeyWords.GetInfoMessage(3, 1));
+            Messages.Info(KeyWords.GetInfoMessage(KeyWords.SetFileInfoIndex, Language));
             string UserInput = "";
             byte CorrectUpdate = 1;
             // Exit from firmware mode uses a literal keyword rather than KeyWords.
@@ -222,12 +222,12 @@ namespace MP8036multi
                                 Cmd[0] = 1;
                                 // Command 1 is sent once before the data blocks; its reply is read
                                 // but not checked.
-                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, USBWriteTimeOut, out LenWriteOut);
                                 MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                 Cmd[0] = 0xff;
                                 FileReader.BaseStream.Position = 0L;
                                 ushort AddrPtr = 0;
-                                Messages.Info(KeyWords.GetInfoMessage(8, 1));
+                                Messages.Info(KeyWords.GetInfoMessage(KeyWords.UpdateProcInfoIndex, Language));
                                 Messages.SetInfoColor();
                                 while (FileReader.BaseStream.Position != FileReader.BaseStream.Length)
                                 {
@@ -258,17 +258,17 @@ namespace MP8036multi
                                     // from this copy.
                                     byte[] Block = (byte[]) Cmd.Clone();
                                     MP8036multiUSBReaderError = ErrorCode.NotSupported;
-                                    MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                                    MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, USBWriteTimeOut, out LenWriteOut);
                                     // A NotSupported write result gets exactly one retry.
                                     if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
                                     {
-                                        MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, 0x1388, out LenWriteOut);
+                                        MP8036multiUSBWriterError = MP8036multiWriter.Write(Cmd, USBWriteTimeOut, out LenWriteOut);
                                     }
                                     MP8036multiUSBReaderError = ErrorCode.NotSupported;
                                     // Waits for 0xAE (block accepted) or 0xEB (block rejected).
                                     // Ten failed reads abort the whole update; a successful read
                                     // with any other code keeps the loop going without a count.
-                                    while ((USBErrorCnt < 10) && ((Cmd[0] != 0xae) && (Cmd[0] != 0xeb)))
+                                    while ((USBErrorCnt < USBErrorMax) && ((Cmd[0] != 0xae) && (Cmd[0] != 0xeb)))
                                     {
                                         MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                         if (MP8036multiUSBReaderError == ErrorCode.NotSupported)
@@ -282,7 +282,7 @@ namespace MP8036multi
                                             USBErrorCnt = (byte) (USBErrorCnt + 1);
                                         }
                                     }
-                                    if (USBErrorCnt == 10)
+                                    if (USBErrorCnt == USBErrorMax)
                                     {
                                         CorrectUpdate = 0;
                                         break;
@@ -295,10 +295,10 @@ namespace MP8036multi
                                         while ((Cmd[0] != 0xae) && (USBErrorCnt < 4))
                                         {
                                             MP8036multiUSBReaderError = ErrorCode.NotSupported;
-                                            MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, 0x1388, out LenWriteOut);
+                                            MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, USBWriteTimeOut, out LenWriteOut);
                                             if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
                                             {
-                                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, 0x1388, out LenWriteOut);
+                                                MP8036multiUSBWriterError = MP8036multiWriter.Write(Block, USBWriteTimeOut, out LenWriteOut);
                                             }
                                             MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                             if ((MP8036multiUSBReaderError != ErrorCode.None) || (Cmd[0] == 0xeb))
@@ -321,22 +321,22 @@ namespace MP8036multi
                                 Messages.SetWorkColor();
                                 if (CorrectUpdate == 1)
                                 {
-                                    Messages.Info(KeyWords.GetInfoMessage(4, 1));
+                                    Messages.Info(KeyWords.GetInfoMessage(KeyWords.SuccessUpdateInfoIndex, Language));
                                 }
                                 else
                                 {
-                                    Messages.Error(1, KeyWords.GetErrorMessage(15, 1));
+                                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoDeviceErrorIndex, Language));
                                 }
                             }
                         }
                         catch
                         {
-                            Messages.Error(1, KeyWords.GetErrorMessage(12, 1));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoFileErrorIndex, Language));
                         }
                     }
                     else
                     {
-                        Messages.Error(1, KeyWords.GetErrorMessage(14, 1));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongBinFileErrorIndex, Language));
                     }
                 }
             }
@@ -350,9 +350,8 @@ namespace MP8036multi
             {
                 try
                 {
-                    // Code page 0x4e3 (1251) is Windows Cyrillic, which matches the Russian
-                    // keywords.
-                    using (StreamReader sr = new StreamReader(FilePath, Encoding.GetEncoding(0x4e3)))
+                    // Code page 1251 is Windows Cyrillic, which matches the Russian keywords.
+                    using (StreamReader sr = new StreamReader(FilePath, Encoding.GetEncoding(1251)))
                     {
                         string CommentStr = "//";
                         int LineNum = 1;
@@ -371,12 +370,12 @@ namespace MP8036multi
                 }
                 catch
                 {
-                    Messages.Error(1, KeyWords.GetErrorMessage(12, 1));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoFileErrorIndex, Language));
                 }
             }
             else
             {
-                Messages.Error(1, KeyWords.GetErrorMessage(13, 1));
+                Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongTxtFileErrorIndex, Language));
             }
         }
 
@@ -384,11 +383,11 @@ namespace MP8036multi
         {
             string EscStr = "ВЫХОД";
             string UserInput = "";
-            byte[] Cmd = new byte[0x30];
+            byte[] Cmd = new byte[ConstValues.USBMesLen];
             // Command 8 with sub-command 0 asks for the sensor table. If the send fails it returns
             // null, and the menu is left.
-            Cmd[0] = 8;
-            Cmd[1] = 0;
+            Cmd[0] = ConstValues.DTMenu;
+            Cmd[1] = ConstValues.DTInfo;
             Cmd = MP8036multiSendCmd(Cmd);
             if (Cmd == null)
             {
@@ -396,8 +395,8 @@ namespace MP8036multi
             }
             // Reply byte 0 is shown through info message 6. Bytes 1..14 are seven sensor pairs of
             // (0x28 when present, status 0/1/other).
-            Messages.Info(KeyWords.GetInfoMessage(6, 1), Cmd[0]);
-            Messages.Info(KeyWords.GetInfoMessage(7, 1));
+            Messages.Info(KeyWords.GetInfoMessage(KeyWords.DTDetectedInfoIndex, Language), Cmd[0]);
+            Messages.Info(KeyWords.GetInfoMessage(KeyWords.DTNumStateInfoIndex, Language));
             Messages.SetInfoColor();
             for (byte i = 1; i < 15; i = (byte) (i + 2))
             {
@@ -452,7 +451,7 @@ namespace MP8036multi
                     // 3". This limits both the action and the sensor number to one digit.
                     if ((UserInputStr.Length != 2) || (!char.IsDigit(UserInput[0]) || !char.IsDigit(UserInput[1])))
                     {
-                        Messages.Error(1, KeyWords.GetErrorMessage(0, 1));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     }
                     else
                     {
@@ -463,15 +462,15 @@ namespace MP8036multi
                         }
                         if ((Args[0] < 1) || (Args[0] > 5) || ((Args[1] < 1) || (Args[1] > 7)))
                         {
-                            Messages.Error(1, KeyWords.GetErrorMessage(0, 1));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                         }
                         else
                         {
-                            for (byte i = 0; i < 0x30; i = (byte) (i + 1))
+                            for (byte i = 0; i < ConstValues.USBMesLen; i = (byte) (i + 1))
                             {
                                 Cmd[i] = 0;
                             }
-                            Cmd[0] = 8;
+                            Cmd[0] = ConstValues.DTMenu;
                             Cmd[1] = Args[0];
                             // Byte 7 holds the zero-based sensor slot. Byte 6 is 6 here and 4 in
                             // the ADC menu, and the device reads it as the limit for byte 7.
@@ -483,7 +482,7 @@ namespace MP8036multi
                             }
                             else
                             {
-                                byte[] Buffer = new byte[0x30];
+                                byte[] Buffer = new byte[ConstValues.USBMesLen];
                                 Buffer = MP8036multiSendCmd(Cmd);
                                 if (Buffer == null)
                                 {
@@ -503,7 +502,7 @@ namespace MP8036multi
                                     {
                                         // A signed 16-bit reading in 1/16 °C steps: 0xFF90 is
                                         // -112, giving -7.0 C.
-                                        double Temper = (short) ((Buffer[0] | (Buffer[1] << 8))) * 0.0625;
+                                        double Temper = (short) ((Buffer[0] | (Buffer[1] << 8))) * ConstValues.DS18B20TemStep;
                                         Console.WriteLine("Измеренная температура: {0:F1} C", Temper);
                                     }
                                 }
@@ -519,7 +518,7 @@ namespace MP8036multi
 
         private static byte[] MP8036multiSendCmd(byte[] ParsedCmd)
         {
-            byte[] Result = new byte[0x30];
+            byte[] Result = new byte[ConstValues.USBMesLen];
             int lenWriteOut = 0;
             int lenReadOut = 0;
             // Byte 0x2f is the end marker; the device sets it to 0xBC on a complete reply, so it
@@ -528,40 +527,40 @@ namespace MP8036multi
             MP8036multiUSBWriterError = ErrorCode.NotSupported;
             try
             {
-                MP8036multiUSBWriterError = MP8036multiWriter.Write(ParsedCmd, 0x1388, out lenWriteOut);
+                MP8036multiUSBWriterError = MP8036multiWriter.Write(ParsedCmd, USBWriteTimeOut, out lenWriteOut);
                 if (MP8036multiUSBWriterError == ErrorCode.NotSupported)
                 {
-                    MP8036multiUSBWriterError = MP8036multiWriter.Write(ParsedCmd, 0x1388, out lenWriteOut);
+                    MP8036multiUSBWriterError = MP8036multiWriter.Write(ParsedCmd, USBWriteTimeOut, out lenWriteOut);
                 }
                 MP8036multiUSBReaderError = ErrorCode.NotSupported;
                 // Reads repeat until the marker arrives. A read reported as NotSupported flushes
                 // and retries with no limit; any other error returns null.
                 while ((MP8036multiUSBReaderError == ErrorCode.NotSupported) || (Result[0x2f] != 0xbc))
                 {
-                    MP8036multiUSBReaderError = MP8036multiReader.Read(Result, 0x4e20, out lenReadOut);
+                    MP8036multiUSBReaderError = MP8036multiReader.Read(Result, USBReadTimeOut, out lenReadOut);
                     if (MP8036multiUSBReaderError == ErrorCode.NotSupported)
                     {
                         MP8036multiReader.ReadFlush();
                     }
                     if ((MP8036multiUSBReaderError != ErrorCode.None) && (MP8036multiUSBReaderError != ErrorCode.NotSupported))
                     {
-                        Messages.Error(1, KeyWords.GetErrorMessage(15, 1));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoDeviceErrorIndex, Language));
                         return null;
                     }
                 }
                 if (MP8036multiUSBReaderError == ErrorCode.None)
                 {
-                    Messages.Success(KeyWords.GetSuccessMessage(0, 1));
+                    Messages.Success(KeyWords.GetSuccessMessage(KeyWords.SuccessIndex, Language));
                 }
                 else
                 {
-                    Messages.Error(1, KeyWords.GetErrorMessage(15, 1));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoDeviceErrorIndex, Language));
                     return null;
                 }
             }
             catch
             {
-                Messages.Error(1, KeyWords.GetErrorMessage(15, 1));
+                Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoDeviceErrorIndex, Language));
                 return null;
             }
             return Result;
@@ -592,7 +591,7 @@ namespace MP8036multi
                     UserInput = UserInputStr.ToString();
                     if ((UserInputStr.Length != 2) || (!char.IsDigit(UserInput[0]) || !char.IsDigit(UserInput[1])))
                     {
-                        Messages.Error(1, KeyWords.GetErrorMessage(0, 1));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     }
                     else
                     {
@@ -603,18 +602,18 @@ namespace MP8036multi
                         }
                         if ((Args[0] < 1) || (Args[0] > 3) || ((Args[1] < 1) || (Args[1] > 4)))
                         {
-                            Messages.Error(1, KeyWords.GetErrorMessage(0, 1));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                         }
                         else
                         {
-                            byte[] Cmd = new byte[0x30];
-                            for (byte i = 0; i < 0x30; i = (byte) (i + 1))
+                            byte[] Cmd = new byte[ConstValues.USBMesLen];
+                            for (byte i = 0; i < ConstValues.USBMesLen; i = (byte) (i + 1))
                             {
                                 Cmd[i] = 0;
                             }
                             // Command 9 is the ADC command, with the action in byte 1 and the
                             // zero-based channel 0..3 in byte 7.
-                            Cmd[0] = 9;
+                            Cmd[0] = ConstValues.ADCMenu;
                             Cmd[1] = Args[0];
                             Cmd[6] = 4;
                             Cmd[7] = (byte) (Args[1] - 1);
@@ -626,7 +625,7 @@ namespace MP8036multi
                             {
                                 uint ReceivedADCValue = 0;
                                 byte ADCChar = 0;
-                                byte[] CmdRes = new byte[0x30];
+                                byte[] CmdRes = new byte[ConstValues.USBMesLen];
                                 CmdRes = MP8036multiSendCmd(Cmd);
                                 // A failed send returns null, and nothing is shown.
                                 if (CmdRes == null)
