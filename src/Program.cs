@@ -47,7 +47,7 @@ namespace MP8036multi
             else
             {
                 IUsbDevice WholeUsbDevice = MP8036multiDev as IUsbDevice;
-                if (!ReferenceEquals(WholeUsbDevice, null))
+                if (WholeUsbDevice != null)
                 {
                     // Configuration 1 and interface 0 must be claimed before the endpoints are
                     // used. The "as" cast is null for backends that do not expose IUsbDevice, and
@@ -129,7 +129,7 @@ namespace MP8036multi
                 if (MP8036multiDev.IsOpen)
                 {
                     IUsbDevice WholeUsbDevice = MP8036multiDev as IUsbDevice;
-                    if (!ReferenceEquals(WholeUsbDevice, null))
+                    if (WholeUsbDevice != null)
                     {
                         WholeUsbDevice.ReleaseInterface(0);
                     }
@@ -206,7 +206,7 @@ namespace MP8036multi
                 if (UserInput != "ВЫХОД")
                 {
                     // Only the text after the last dot is compared, so "fw.v2.bin" is accepted.
-                    if ((UserInput != "ВЫХОД") && ((UserInput.IndexOf(".") != -1) && (UserInput.Substring(UserInput.LastIndexOf(".") + 1) == "bin")))
+                    if ((UserInput.IndexOf(".") != -1) && (UserInput.Substring(UserInput.LastIndexOf(".") + 1) == "bin"))
                     {
                         try
                         {
@@ -214,11 +214,10 @@ namespace MP8036multi
                             {
                                 int LenWriteOut = 0;
                                 int LenReadOut = 0;
-                                byte[] Payload = new byte[60];
+                                byte[] Payload;
                                 // Firmware packets are 64 bytes: opcode, length, 16-bit
                                 // little-endian block number, then up to 60 data bytes.
                                 byte[] Cmd = new byte[0x40];
-                                byte[] NullVar = new byte[2];
                                 Cmd[0] = 1;
                                 // Command 1 is sent once before the data blocks; its reply is read
                                 // but not checked.
@@ -236,7 +235,7 @@ namespace MP8036multi
                                     Cmd[1] = (byte) Payload.Length;
                                     Cmd[2] = (byte) AddrPtr;
                                     Cmd[3] = (byte) (AddrPtr >> 8);
-                                    for (byte i = 0; i < Payload.Length; i = (byte) (i + 1))
+                                    for (byte i = 0; i < Payload.Length; i++)
                                     {
                                         Cmd[i + 4] = Payload[i];
                                     }
@@ -247,7 +246,7 @@ namespace MP8036multi
                                         while ((Cmd[1] % 4) != 0)
                                         {
                                             Cmd[Cmd[1] + 4] = 0xff;
-                                            Cmd[1] = (byte) (Cmd[1] + 1);
+                                            Cmd[1]++;
                                         }
                                     }
                                     // AddrPtr counts 60-byte blocks, not bytes, and wraps after
@@ -279,7 +278,7 @@ namespace MP8036multi
                                         }
                                         if (MP8036multiUSBReaderError != ErrorCode.None)
                                         {
-                                            USBErrorCnt = (byte) (USBErrorCnt + 1);
+                                            USBErrorCnt++;
                                         }
                                     }
                                     if (USBErrorCnt == USBErrorMax)
@@ -303,7 +302,7 @@ namespace MP8036multi
                                             MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                             if ((MP8036multiUSBReaderError != ErrorCode.None) || (Cmd[0] == 0xeb))
                                             {
-                                                USBErrorCnt = (byte) (USBErrorCnt + 1);
+                                                USBErrorCnt++;
                                             }
                                         }
                                         if ((USBErrorCnt == 4) && (Cmd[0] != 0xae))
@@ -315,7 +314,7 @@ namespace MP8036multi
                                     // Progress counts bytes read from the file, so it shows 100%
                                     // once the last block is taken from the file, before the
                                     // device has confirmed it.
-                                    Console.Write("Обновление ПО: {0:P0}", (double) FileReader.BaseStream.Position / (double) FileReader.BaseStream.Length);
+                                    Console.Write("Обновление ПО: {0:P0}", (double) FileReader.BaseStream.Position / FileReader.BaseStream.Length);
                                     Console.Write("\r");
                                 }
                                 Messages.SetWorkColor();
@@ -398,7 +397,7 @@ namespace MP8036multi
             Messages.Info(KeyWords.GetInfoMessage(KeyWords.DTDetectedInfoIndex, Language), Cmd[0]);
             Messages.Info(KeyWords.GetInfoMessage(KeyWords.DTNumStateInfoIndex, Language));
             Messages.SetInfoColor();
-            for (byte i = 1; i < 15; i = (byte) (i + 2))
+            for (byte i = 1; i < 15; i += 2)
             {
                 Console.Write("     ");
                 Console.Write((i + 1) / 2);
@@ -437,7 +436,7 @@ namespace MP8036multi
             Console.WriteLine("");
             Console.WriteLine("Формат команды: \"пункт меню\" \"номер датчика\"");
             Console.WriteLine("Например, нужно удалить датчик 3: 2 3");
-            Console.WriteLine(@"добавить датчик на позицию 5: 1 5");
+            Console.WriteLine("добавить датчик на позицию 5: 1 5");
             Messages.SetWorkColor();
             while (UserInput != EscStr)
             {
@@ -456,7 +455,7 @@ namespace MP8036multi
                     else
                     {
                         byte[] Args = new byte[2];
-                        for (byte i = 0; i < 2; i = (byte) (i + 1))
+                        for (byte i = 0; i < 2; i++)
                         {
                             Args[i] = Convert.ToByte(UserInput.Substring(i, 1));
                         }
@@ -466,7 +465,7 @@ namespace MP8036multi
                         }
                         else
                         {
-                            for (byte i = 0; i < ConstValues.USBMesLen; i = (byte) (i + 1))
+                            for (byte i = 0; i < ConstValues.USBMesLen; i++)
                             {
                                 Cmd[i] = 0;
                             }
@@ -482,15 +481,14 @@ namespace MP8036multi
                             }
                             else
                             {
-                                byte[] Buffer = new byte[ConstValues.USBMesLen];
-                                Buffer = MP8036multiSendCmd(Cmd);
+                                byte[] Buffer = MP8036multiSendCmd(Cmd);
                                 if (Buffer == null)
                                 {
                                     continue;
                                 }
                                 if (Cmd[1] == 5)
                                 {
-                                    for (byte i = 0; i < 8; i = (byte) (i + 1))
+                                    for (byte i = 0; i < 8; i++)
                                     {
                                         Console.Write(" {0}", Buffer[i]);
                                     }
@@ -502,7 +500,7 @@ namespace MP8036multi
                                     {
                                         // A signed 16-bit reading in 1/16 °C steps: 0xFF90 is
                                         // -112, giving -7.0 C.
-                                        double Temper = (short) ((Buffer[0] | (Buffer[1] << 8))) * ConstValues.DS18B20TemStep;
+                                        double Temper = (short) (Buffer[0] | (Buffer[1] << 8)) * ConstValues.DS18B20TemStep;
                                         Console.WriteLine("Измеренная температура: {0:F1} C", Temper);
                                     }
                                 }
@@ -596,7 +594,7 @@ namespace MP8036multi
                     else
                     {
                         byte[] Args = new byte[2];
-                        for (byte i = 0; i < 2; i = (byte) (i + 1))
+                        for (byte i = 0; i < 2; i++)
                         {
                             Args[i] = Convert.ToByte(UserInput.Substring(i, 1));
                         }
@@ -607,7 +605,7 @@ namespace MP8036multi
                         else
                         {
                             byte[] Cmd = new byte[ConstValues.USBMesLen];
-                            for (byte i = 0; i < ConstValues.USBMesLen; i = (byte) (i + 1))
+                            for (byte i = 0; i < ConstValues.USBMesLen; i++)
                             {
                                 Cmd[i] = 0;
                             }
@@ -625,20 +623,19 @@ namespace MP8036multi
                             {
                                 uint ReceivedADCValue = 0;
                                 byte ADCChar = 0;
-                                byte[] CmdRes = new byte[ConstValues.USBMesLen];
-                                CmdRes = MP8036multiSendCmd(Cmd);
+                                byte[] CmdRes = MP8036multiSendCmd(Cmd);
                                 // A failed send returns null, and nothing is shown.
                                 if (CmdRes == null)
                                 {
                                     continue;
                                 }
-                                for (ADCChar = 0; ADCChar < 4; ADCChar = (byte) (ADCChar + 1))
+                                for (ADCChar = 0; ADCChar < 4; ADCChar++)
                                 {
                                     // A little-endian 32-bit value in units of 1/10000: 52345
                                     // prints as 5.2345.
                                     ReceivedADCValue |= ((uint) CmdRes[ADCChar]) << (8 * ADCChar);
                                 }
-                                double ADCValue = (double) ReceivedADCValue;
+                                double ADCValue = ReceivedADCValue;
                                 ADCValue /= 10000.0;
                                 Console.WriteLine("Входной сигнал: {0:F4}", ADCValue);
                             }
