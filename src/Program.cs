@@ -85,8 +85,8 @@ namespace MP8036multi
                         // Little-endian 32-bit values. Time is read as BCD bytes hh:mm:ss in bits
                         // 23..0 and printed with X2, so 0x00123456 shows 12:34:56. All ones means
                         // the clock was never set.
-                        uint DateTime = (((Cmd[2] | ((uint) Cmd[3] << 8)) | ((uint) Cmd[4] << 0x10)) | ((uint) Cmd[5] << 0x18));
-                        if (DateTime == uint.MaxValue)
+                        uint Time = Cmd[2] | ((uint) Cmd[3] << 8) | ((uint) Cmd[4] << 16) | ((uint) Cmd[5] << 24);
+                        if (Time == uint.MaxValue)
                         {
                             Console.WriteLine("Время и дата не установлены");
                         }
@@ -94,23 +94,23 @@ namespace MP8036multi
                         {
                             // The mask clears bits 13..15 of the second byte before printing
                             // day.month.year from bytes 0, 1 and 2.
-                            uint Date = (((Cmd[6] | ((uint) Cmd[7] << 8)) | ((uint) Cmd[8] << 0x10)) | ((uint) Cmd[9] << 0x18)) & 0xFFFF1FFF;
-                            Console.WriteLine("Текущее время: {0:X2}:{1:X2}:{2:X2}", (DateTime & 0xff0000) >> 0x10, (DateTime & 0xff00) >> 8, DateTime & 0xff);
-                            Console.WriteLine("Текущая дата: {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 0x10);
-                            DateTime = (((Cmd[10] | ((uint) Cmd[11] << 8)) | ((uint) Cmd[12] << 0x10)) | ((uint) Cmd[13] << 0x18));
-                            Date = (((Cmd[14] | ((uint) Cmd[15] << 8)) | ((uint) Cmd[0x10] << 0x10)) | ((uint) Cmd[0x11] << 0x18)) & 0xFFFF1FFF;
+                            uint Date = (Cmd[6] | ((uint) Cmd[7] << 8) | ((uint) Cmd[8] << 16) | ((uint) Cmd[9] << 24)) & 0xFFFF1FFF;
+                            Console.WriteLine("Текущее время: {0:X2}:{1:X2}:{2:X2}", (Time & 0xff0000) >> 16, (Time & 0xff00) >> 8, Time & 0xff);
+                            Console.WriteLine("Текущая дата: {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 16);
+                            Time = Cmd[10] | ((uint) Cmd[11] << 8) | ((uint) Cmd[12] << 16) | ((uint) Cmd[13] << 24);
+                            Date = (Cmd[14] | ((uint) Cmd[15] << 8) | ((uint) Cmd[16] << 16) | ((uint) Cmd[17] << 24)) & 0xFFFF1FFF;
                             // A zero date after masking is taken to mean no last power-on/off
                             // record, so both records are skipped.
                             if (Date != 0)
                             {
                                 Console.WriteLine("Время и дата последнего включения:");
-                                Console.Write("{0:X2}:{1:X2}:{2:X2}", (DateTime & 0xff0000) >> 0x10, (DateTime & 0xff00) >> 8, DateTime & 0xff);
-                                Console.WriteLine("   {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 0x10);
-                                DateTime = (((Cmd[0x12] | ((uint) Cmd[0x13] << 8)) | ((uint) Cmd[20] << 0x10)) | ((uint) Cmd[0x15] << 0x18));
-                                Date = (((Cmd[0x16] | ((uint) Cmd[0x17] << 8)) | ((uint) Cmd[0x18] << 0x10)) | ((uint) Cmd[0x19] << 0x18)) & 0xFFFF1FFF;
+                                Console.Write("{0:X2}:{1:X2}:{2:X2}", (Time & 0xff0000) >> 16, (Time & 0xff00) >> 8, Time & 0xff);
+                                Console.WriteLine("   {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 16);
+                                Time = Cmd[18] | ((uint) Cmd[19] << 8) | ((uint) Cmd[20] << 16) | ((uint) Cmd[21] << 24);
+                                Date = (Cmd[22] | ((uint) Cmd[23] << 8) | ((uint) Cmd[24] << 16) | ((uint) Cmd[25] << 24)) & 0xFFFF1FFF;
                                 Console.WriteLine("Время и дата последнего отключения:");
-                                Console.Write("{0:X2}:{1:X2}:{2:X2}", (DateTime & 0xff0000) >> 0x10, (DateTime & 0xff00) >> 8, DateTime & 0xff);
-                                Console.WriteLine("   {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 0x10);
+                                Console.Write("{0:X2}:{1:X2}:{2:X2}", (Time & 0xff0000) >> 16, (Time & 0xff00) >> 8, Time & 0xff);
+                                Console.WriteLine("   {0:X2}.{1:X2}.{2:X2}", Date & 0xff, (Date & 0xff00) >> 8, (Date & 0xff0000) >> 16);
                             }
                         }
                         Messages.SetWorkColor();
@@ -225,7 +225,7 @@ namespace MP8036multi
                                 MP8036multiUSBReaderError = MP8036multiReader.Read(Cmd, 0x1388, out LenReadOut);
                                 Cmd[0] = 0xff;
                                 FileReader.BaseStream.Position = 0L;
-                                ushort AddrPtr = 0;
+                                ushort BlockNum = 0;
                                 Messages.Info(KeyWords.GetInfoMessage(KeyWords.UpdateProcInfoIndex, Language));
                                 Messages.SetInfoColor();
                                 while (FileReader.BaseStream.Position != FileReader.BaseStream.Length)
@@ -233,8 +233,8 @@ namespace MP8036multi
                                     Payload = FileReader.ReadBytes(60);
                                     Cmd[0] = 0xff;
                                     Cmd[1] = (byte) Payload.Length;
-                                    Cmd[2] = (byte) AddrPtr;
-                                    Cmd[3] = (byte) (AddrPtr >> 8);
+                                    Cmd[2] = (byte) BlockNum;
+                                    Cmd[3] = (byte) (BlockNum >> 8);
                                     for (byte i = 0; i < Payload.Length; i++)
                                     {
                                         Cmd[i + 4] = Payload[i];
@@ -249,9 +249,8 @@ namespace MP8036multi
                                             Cmd[1]++;
                                         }
                                     }
-                                    // AddrPtr counts 60-byte blocks, not bytes, and wraps after
-                                    // 65536 blocks, about 3.9 MB.
-                                    AddrPtr = (ushort) (AddrPtr + 1);
+                                    // The block number wraps after 65536 blocks, about 3.9 MB.
+                                    BlockNum++;
                                     byte USBErrorCnt = 0;
                                     // The reply is read into Cmd, so a refused block is resent
                                     // from this copy.
@@ -354,14 +353,14 @@ namespace MP8036multi
                     {
                         string CommentStr = "//";
                         int LineNum = 1;
-                        for (string CmdLine = sr.ReadLine(); CmdLine != null; CmdLine = sr.ReadLine())
+                        for (string FileLine = sr.ReadLine(); FileLine != null; FileLine = sr.ReadLine())
                         {
                             // Empty lines and lines starting with "//" are skipped but still
                             // counted, so the printed numbers match the file's own line numbers.
-                            if ((CmdLine.Length != 0) && (CmdLine.IndexOf(CommentStr) != 0))
+                            if ((FileLine.Length != 0) && (FileLine.IndexOf(CommentStr) != 0))
                             {
                                 Console.WriteLine("Строка {0}", LineNum);
-                                ParseUserInput(CmdLine);
+                                ParseUserInput(FileLine);
                             }
                             LineNum++;
                         }
