@@ -14,12 +14,12 @@ namespace MP8036multi
 
         public static void Error(int CurLanguage, string ErrorMes)
         {
-            // Only language 1 has a table; any other value leaves the table null and the indexing
-            // below throws NullReferenceException.
+            // Only RUS has a table; any other value leaves the table null and the indexing below
+            // throws NullReferenceException.
             string[] EnhancedErrors;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedErrors = ErrorsRUS;
                     break;
 
@@ -38,7 +38,7 @@ namespace MP8036multi
             string[] EnhancedErrors;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedErrors = ErrorsRUS;
                     break;
 
@@ -47,7 +47,7 @@ namespace MP8036multi
                     break;
             }
             SetErrorColor();
-            Console.WriteLine((EnhancedErrors[1] + ErrorParam) + "\"");
+            Console.WriteLine(EnhancedErrors[1] + ErrorParam + "\"");
             SetWorkColor();
             return;
         }
@@ -57,7 +57,7 @@ namespace MP8036multi
             string[] EnhancedErrors;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedErrors = ErrorsRUS;
                     break;
 
@@ -66,7 +66,7 @@ namespace MP8036multi
                     break;
             }
             SetErrorColor();
-            Console.WriteLine((EnhancedErrors[2] + ErrorParamNum) + "\"");
+            Console.WriteLine(EnhancedErrors[2] + ErrorParamNum + "\"");
             SetWorkColor();
             return;
         }
@@ -76,7 +76,7 @@ namespace MP8036multi
             string[] EnhancedErrors;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedErrors = ErrorsRUS;
                     break;
 
@@ -96,7 +96,7 @@ namespace MP8036multi
             string[] EnhancedWarnings;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedWarnings = WarningsRUS;
                     break;
 
@@ -115,7 +115,7 @@ namespace MP8036multi
             string[] EnhancedWarnings;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedWarnings = WarningsRUS;
                     break;
 
@@ -124,9 +124,9 @@ namespace MP8036multi
                     break;
             }
             SetWarningColor();
-            // WarnMes is used as a format string with 0x18 (24) as its only argument, so a "{0}"
-            // in it prints 24; any other placeholder index throws FormatException.
-            Console.WriteLine(EnhancedWarnings[0] + WarnMes, (byte) 0x18);
+            // WarnMes is used as a format string with MesLenMax (24) as its only argument, so a
+            // "{0}" in it prints 24; any other placeholder index throws FormatException.
+            Console.WriteLine(EnhancedWarnings[0] + WarnMes, ConstValues.MesLenMax);
             SetWorkColor();
             return;
         }
@@ -136,7 +136,7 @@ namespace MP8036multi
             string[] EnhancedPWM;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedPWM = PWMRUS;
                     break;
 
@@ -156,7 +156,7 @@ namespace MP8036multi
             string[] EnhancedPWM;
             switch (CurLanguage)
             {
-                case 1:
+                case ConstValues.RUS:
                     EnhancedPWM = PWMRUS;
                     break;
 
@@ -210,31 +210,31 @@ namespace MP8036multi
         /// </summary>
         public static void SetWorkColor()
         {
-            Console.ForegroundColor = ConsoleColor.Gray;
+            Console.ForegroundColor = ConstValues.WorkColor;
             return;
         }
 
         public static void SetInfoColor()
         {
-            Console.ForegroundColor = ConsoleColor.Cyan;
+            Console.ForegroundColor = ConstValues.InfoColor;
             return;
         }
 
         private static void SetErrorColor()
         {
-            Console.ForegroundColor = ConsoleColor.Red;
+            Console.ForegroundColor = ConstValues.ErrorColor;
             return;
         }
 
         private static void SetSuccessColor()
         {
-            Console.ForegroundColor = ConsoleColor.Green;
+            Console.ForegroundColor = ConstValues.SuccessColor;
             return;
         }
 
         private static void SetWarningColor()
         {
-            Console.ForegroundColor = ConsoleColor.Yellow;
+            Console.ForegroundColor = ConstValues.WarningColor;
             return;
         }
     }
