@@ -135,10 +135,10 @@ namespace MP8036multi
         private static int GetNearestOperator(string InputString, List<string> Operators, int StartIndex, out int OperatorIndex)
         {
             OperatorIndex = 0;
-            int[] OperIndexList = new int[4];
-            int[] TmpIndexList = new int[4];
+            int[] OperIndexList = new int[NumOfLogicOperators];
+            int[] TmpIndexList = new int[NumOfLogicOperators];
             int NearestOperIndex = -1;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < NumOfLogicOperators; i++)
             {
                 OperIndexList[i] = InputString.IndexOf(Operators[i], StartIndex);
             }
@@ -149,17 +149,17 @@ namespace MP8036multi
             {
                 OperIndexList[3] = InputString.IndexOf(Operators[3], StartIndex + Operators[2].Length);
             }
-            for (byte CurIndex = 0; CurIndex < 4; CurIndex = (byte) (CurIndex + 1))
+            for (byte CurIndex = 0; CurIndex < NumOfLogicOperators; CurIndex++)
             {
                 TmpIndexList[CurIndex] = OperIndexList[CurIndex];
             }
             // After sorting, any -1 entries come first and are skipped; the first real index wins,
             // and OperatorIndex is the list slot that matched.
             Array.Sort(TmpIndexList);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < NumOfLogicOperators; i++)
             {
                 bool IsStop = false;
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < NumOfLogicOperators; j++)
                 {
                     if (TmpIndexList[i] == -1)
                     {
@@ -183,22 +183,22 @@ namespace MP8036multi
 
         private static byte RPNStringTest(List<string> StringToTest, List<string> Operators)
         {
-            byte RPNStringTestError = 0;
+            byte RPNStringTestError = RPNNoError;
             switch (StringToTest.Count)
             {
                 case 0:
-                    RPNStringTestError = 1;
+                    RPNStringTestError = RPNNoOperAndCondError;
                     break;
 
                 case 1:
                     if (Operators.Contains(StringToTest[0]))
                     {
-                        RPNStringTestError = 2;
+                        RPNStringTestError = RPNNoConditionError;
                     }
                     break;
 
                 case 2:
-                    RPNStringTestError = 3;
+                    RPNStringTestError = RPNNoSecondCondError;
                     break;
 
                 default:
@@ -211,7 +211,7 @@ namespace MP8036multi
         private static byte RPNStringSolution(List<string> StringToSolve, List<string> Operators)
         {
             string temp;
-            byte RPNSolveError = 0;
+            byte RPNSolveError = RPNNoError;
             Stack<string> Cond = new Stack<string>();
             Queue<string> Parser = new Queue<string>(StringToSolve);
             // The loop condition Count >= 0 is always true; it ends only through the break when
@@ -226,7 +226,7 @@ namespace MP8036multi
                 {
                     if (Cond.Count < 2)
                     {
-                        RPNSolveError = 2;
+                        RPNSolveError = RPNNoConditionError;
                         break;
                     }
                     // Each binary operator takes two operands and leaves one result, so popping
@@ -241,7 +241,7 @@ namespace MP8036multi
             // More than one operand left means operands were not joined by operators.
             if (Cond.Count > 1)
             {
-                RPNSolveError = 4;
+                RPNSolveError = RPNNoOperatorsError;
             }
             return RPNSolveError;
         }
