@@ -110,17 +110,17 @@ namespace MP8036multi
                     string InputCmdLineWOSysCmd = InputCmdLine.ToString().Substring(SWords[resSW].Length);
                     switch (resSW)
                     {
-                        case 0: return true;
-                        case 2: return ResetCMD(InputCmdLineWOSysCmd, InArray);
-                        case 4: return SetTime(InputCmdLineWOSysCmd, InArray);
-                        case 5: return SetDate(InputCmdLineWOSysCmd, InArray);
-                        default: Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                        case KeyWords.SysExitIndex: return true;
+                        case KeyWords.SysResetConfigIndex: return ResetCMD(InputCmdLineWOSysCmd, InArray);
+                        case KeyWords.SysSetTimeIndex: return SetTime(InputCmdLineWOSysCmd, InArray);
+                        case KeyWords.SysSetDateIndex: return SetDate(InputCmdLineWOSysCmd, InArray);
+                        default: Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                             return false;
                     }
                 }
                 else
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     return false;
                 }
             }
@@ -145,7 +145,7 @@ namespace MP8036multi
                 }
                 else
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     return false;
                 }
 
@@ -207,7 +207,7 @@ namespace MP8036multi
                                 switch (j) 
                                 {
                                     case 0:
-                                        SearchedParams[j] = GetIndexOf(KeyWords.GetINsOUTs(1), SearchWords[i].Substring(0, SearchWords[i].Length - numbersInTheEnd));
+                                        SearchedParams[j] = GetIndexOf(KeyWords.GetINsOUTs(Language), SearchWords[i].Substring(0, SearchWords[i].Length - numbersInTheEnd));
                                         break;
                                     case 2:
                                         if (SearchWords[i].Substring(0, SearchWords[i].Length - numbersInTheEnd) == KeyWords.GetTypeOfProperties(Language)[SearchedParams[0], 1])
@@ -281,7 +281,7 @@ namespace MP8036multi
                 }
                 else
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     return false;
                 }
             }
@@ -289,7 +289,7 @@ namespace MP8036multi
             {
                 if (RightPartString.Length == 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(1, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.ValueIsAbscentErrorIndex, Language));
                     return false;
                 }
                 switch (InArray[NumOfModePropertyIndex])
@@ -327,7 +327,7 @@ namespace MP8036multi
 
                 if (Index == -1)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 InArray[ModePropertyDataIndex] = (byte)Index;
@@ -349,12 +349,12 @@ namespace MP8036multi
                 }
                 catch (FormatException)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 if (NumericalValue < 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 return SetPropertyValue(NumericalValue, StrUnits, InArray);
@@ -371,7 +371,7 @@ namespace MP8036multi
                 // unit a duty cycle accepts.
                 if (IndexOfUnits == -1)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(3, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongUnitsErrorIndex, Language));
                     return false;
                 }
                 // Modes 4 and 5, or timer-line property 0, are time values. On PWM lines mode 1 is
@@ -386,7 +386,7 @@ namespace MP8036multi
                 {
                     if ((InArray[0] == 1) && (InArray[4] == 3))
                     {
-                        Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
                     }
                     return SetValueWithoutUnits(InValue, InArray);
@@ -405,14 +405,14 @@ namespace MP8036multi
                     TIMEMax = 16200;
                 if (!(InValue >= 0 && InValue <= TIMEMax))
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
 
                 // Fractional time is truncated toward zero with a warning, so 12.7 becomes 12.
                 if (InValue - Math.Truncate(InValue) != 0)
                 {
-                    Messages.Warning(Language, KeyWords.GetWarningMessage(1, Language));
+                    Messages.Warning(Language, KeyWords.GetWarningMessage(KeyWords.FracPartWarnIndex, Language));
 
                     double DoubleValToRoundUp = InValue - Math.Truncate(InValue);
                     InValue = InValue - DoubleValToRoundUp;
@@ -433,7 +433,7 @@ namespace MP8036multi
                 // each still give the lowest frequency.
                 if (!(InValue >= 0.016763806343078613 && InValue <= 9000000))
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
 
@@ -498,7 +498,7 @@ namespace MP8036multi
                 // period is 0 until then.
                 if (PWMPeriods[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex] - 1] == 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(4, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.PWMFreqIsAbscentErrorIndex, Language));
                     return false;
                 }
                 UInt16 FilVal = 0;
@@ -506,7 +506,7 @@ namespace MP8036multi
                 {
                     if (InValue > 100)
                     {
-                        Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
                     }
                     // The duty percentage is scaled to compare ticks. For example 25% of counter
@@ -518,7 +518,7 @@ namespace MP8036multi
                 }
                 else
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(3, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongUnitsErrorIndex, Language));
                     return false;
                 }
 
@@ -534,7 +534,7 @@ namespace MP8036multi
                         // value.
                         if (!(InValue >= 9600 && InValue <= 1000000))
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                         uint BaudRateValue = Convert.ToUInt32(InValue);
@@ -545,7 +545,7 @@ namespace MP8036multi
                     {
                         if (!(InValue >= NumValuesMINsMAXs[InArray[NumOfPropertyIndex], 0] && InValue <= NumValuesMINsMAXs[InArray[NumOfPropertyIndex], 1]))
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                         switch (InArray[3])
@@ -553,7 +553,7 @@ namespace MP8036multi
                             case 0:
                                 if (InValue - Math.Truncate(InValue) != 0)
                                 {
-                                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                                     return false;
                                 }
                                 // Property 0 is a 1-based number sent 0-based. For example 3 is
@@ -592,7 +592,7 @@ namespace MP8036multi
                     {
                         if (!(InValue == 0 || InValue == 1))
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                         InArray[ModePropertyDataIndex] = Convert.ToByte(InValue);
@@ -620,7 +620,7 @@ namespace MP8036multi
                 if (InputString.Length > 24)
                 {
                     StrtLen = 24;
-                    Messages.WarningMesLen(Language, KeyWords.GetWarningMessage(0, Language));
+                    Messages.WarningMesLen(Language, KeyWords.GetWarningMessage(KeyWords.LongStringWarnIndex, Language));
                 }
                 byte[] ASCIIStr = ConvertToAsciiBytes(InputString);
                 InArray[StrtIndexInArray] = (byte)StrtLen;
@@ -666,7 +666,7 @@ namespace MP8036multi
                 }
                 if (DelimiterIndex == -1)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(5, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongConditionErrorIndex, Language));
                     return false;
                 }
                 if (!(ParseConditionLeftPart(Condition[0], InArray)) || !(ParseConditionRightPart(Condition[1], InArray)))
@@ -736,14 +736,14 @@ namespace MP8036multi
             {
                 if (ConRightPart.Length == 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(5, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongConditionErrorIndex, Language));
                     return false;
                 }
                 // Types 0, 1, 4 and 9 allow only operator 3. Every other operator is rejected for
                 // them.
                 if ((InArray[ConditionOperatorIndex] != 3) && (InArray[ModePropertyDataIndex] == 0 || InArray[ModePropertyDataIndex] == 1 || InArray[ModePropertyDataIndex] == 4 || InArray[ModePropertyDataIndex] == 9))
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(6, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCondOperatorErrorIndex, Language));
                     return false;
                 }
                 string[] CondCmdParts;
@@ -756,7 +756,7 @@ namespace MP8036multi
                 {
                     if ((InArray[ConditionOperatorIndex] != 3) && (InArray[ConditionOperatorIndex] != 2))
                     {
-                        Messages.Error(Language, KeyWords.GetErrorMessage(6, Language));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCondOperatorErrorIndex, Language));
                         return false;
                     }
                     string[] ST = { KeyWords.GetConditionOperator()[6] };
@@ -778,7 +778,7 @@ namespace MP8036multi
                         }
                         catch (FormatException)
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                     }
@@ -809,7 +809,7 @@ namespace MP8036multi
             {
                 if (InValue != 0 && InValue != 1)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 InArray[ConditionDataIndex] = Convert.ToByte(InValue);
@@ -820,7 +820,7 @@ namespace MP8036multi
                 int Ind = GetIndexOf(KeyWords.GetRelayCharValues(Language), (byte)(InArray[LineNumInConditionIndex] - 1), InString);
                 if (Ind == -1)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 InArray[ConditionDataIndex] = (byte)Ind;
@@ -834,7 +834,7 @@ namespace MP8036multi
                 {
                     if (!(ValuesArray[i] >= MinVal && ValuesArray[i] <= MaxVal))
                     {
-                        Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
                     }
                     int IntPart, FracPart;
@@ -870,7 +870,7 @@ namespace MP8036multi
                             string[] DividedData = ValuesArray[i].Split(ValsDelimiter);
                             if (DividedData.Length > NumOfVals)
                             {
-                                Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                                Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                                 return false;
                             }
                             for (int j = 0; j < NumOfVals; j++)
@@ -903,7 +903,7 @@ namespace MP8036multi
                         }
                         else
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                     }
@@ -914,7 +914,7 @@ namespace MP8036multi
             {
                 if (!(InArray[ConditionOperatorIndex] == 2 || InArray[ConditionOperatorIndex] == 3 || InArray[ConditionOperatorIndex] == 8 || InArray[ConditionOperatorIndex] == 9))
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(6, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCondOperatorErrorIndex, Language));
                     return false;
                 }
                 // Range operators are reduced back to 2 or 3, because the day set itself is stored
@@ -943,7 +943,7 @@ namespace MP8036multi
                         NumsStrWSep = ValuesArray[0].Split(',');
                         if (NumsStrWSep.Length > 7)
                         {
-                            Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                            Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
                         byte[] Nums = new byte[NumsStrWSep.Length];
@@ -977,7 +977,7 @@ namespace MP8036multi
                     // value is sent as its two's complement.
                     if (!(InValues[i] >= -55 && InValues[i] <= 125))
                     {
-                        Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                        Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
                     }
                     int DS18B20Value = ConvertToDS18B20Value(InValues[i]);
@@ -999,18 +999,18 @@ namespace MP8036multi
                 }
                 catch (FormatException)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 catch (OverflowException)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
 
                 if (VarToStore < MinValue || VarToStore > MaxValue)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(2, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
                 }
                 return true;
@@ -1024,17 +1024,17 @@ namespace MP8036multi
 
                 if (!IsNumOfOpenCloseBracketsEqual(LogicString))
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(7, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongNumOfBracketsErrorIndex, Language));
                     return false;
                 }
 
                 ResOPN = RPN.ConvertToRPN(LogicString, ListOfOp, out OutList);
                 switch (ResOPN)
                 {
-                    case 1: Messages.Error(Language, KeyWords.GetErrorMessage(8, Language)); return false;
-                    case 2: Messages.Error(Language, KeyWords.GetErrorMessage(9, Language)); return false;
-                    case 3: Messages.Error(Language, KeyWords.GetErrorMessage(10, Language)); return false;
-                    case 4: Messages.Error(Language, KeyWords.GetErrorMessage(11, Language)); return false;
+                    case RPN.RPNNoOperAndCondError: Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoOperAndCondErrorIndex, Language)); return false;
+                    case RPN.RPNNoConditionError: Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoConditionErrorIndex, Language)); return false;
+                    case RPN.RPNNoSecondCondError: Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoSecondConditionErrorIndex, Language)); return false;
+                    case RPN.RPNNoOperatorsError: Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.NoOperatorsErrorIndex, Language)); return false;
                 }
                 // Byte 6 holds the token count and the RPN tokens follow from byte 7. Operators
                 // are coded 0x80 plus their list index, and conditions by their 0-based number.
@@ -1043,7 +1043,7 @@ namespace MP8036multi
                 {
                     int NumInCond = 0;
                     if (ListOfOp.Contains(OutList[i]))
-                        NumInCond = 0x80 + ListOfOp.IndexOf(OutList[i]);
+                        NumInCond = ConstValues.LogicOperatorFlag + ListOfOp.IndexOf(OutList[i]);
                     else
                     {
                         int numOfDigitsAtEnd = NumOfDigitsAtEnd(OutList[i]);
@@ -1168,8 +1168,8 @@ namespace MP8036multi
             }
             static private bool ResetCMD(string CMDString, byte[] InArray)
             {
-                InArray[0] = 0x0A;
-                InArray[1] = 0x04;
+                InArray[0] = ConstValues.SystemCMD;
+                InArray[1] = ConstValues.ResetCMD;
                 if (CMDString.Length != 0)
                 {
                     int numbersInTheEnd = NumOfDigitsAtEnd(CMDString);
@@ -1206,13 +1206,13 @@ namespace MP8036multi
             }
             static private bool SetTime(string CMDString, byte[] InArray)
             {
-                InArray[0] = 0x0A;
-                InArray[1] = 0x03;
+                InArray[0] = ConstValues.SystemCMD;
+                InArray[1] = ConstValues.TimeDateCMD;
                 InArray[2] = 0x00;
-                InArray[3] = 0x00;
+                InArray[3] = ConstValues.TimeCMD;
                 if (CMDString.Length != 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     return false;
                 }
                 DateTime SysDT = DateTime.Now;
@@ -1257,13 +1257,13 @@ namespace MP8036multi
             }
             static private bool SetDate(string CMDString, byte[] InArray)
             {
-                InArray[0] = 0x0A;
-                InArray[1] = 0x03;
+                InArray[0] = ConstValues.SystemCMD;
+                InArray[1] = ConstValues.TimeDateCMD;
                 InArray[2] = 0x00;
-                InArray[3] = 0x01;
+                InArray[3] = ConstValues.DateCMD;
                 if (CMDString.Length != 0)
                 {
-                    Messages.Error(Language, KeyWords.GetErrorMessage(0, Language));
+                    Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongCMDErrorIndex, Language));
                     return false;
                 }
                 DateTime SysDT = DateTime.Now;
