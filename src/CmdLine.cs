@@ -364,8 +364,8 @@ namespace MP8036multi
                 byte ArrayOfUnitsIndex = 0;
                 // Line types 5 and 6 always take their unit names from row 0. Other lines use the
                 // row named by their mode number.
-                if ((InArray[0] != 5) && (InArray[0] != 6))
-                    ArrayOfUnitsIndex = InArray[4];
+                if ((InArray[TypeOfLineIndex] != 5) && (InArray[TypeOfLineIndex] != 6))
+                    ArrayOfUnitsIndex = InArray[NumOfModePropertyIndex];
                 int IndexOfUnits = GetUnitsIndex(Language, ArrayOfUnitsIndex, Units);
                 // With no units given the first unit, index 0, is assumed; it is also the only
                 // unit a duty cycle accepts.
@@ -376,15 +376,15 @@ namespace MP8036multi
                 }
                 // Modes 4 and 5, or timer-line property 0, are time values. On PWM lines mode 1 is
                 // frequency, and modes 2 and 3 are duty cycle.
-                if (InArray[4] == 4 || InArray[4] == 5 || (InArray[0] == 5 && InArray[3] == 0))
+                if (InArray[NumOfModePropertyIndex] == 4 || InArray[NumOfModePropertyIndex] == 5 || (InArray[TypeOfLineIndex] == 5 && InArray[NumOfPropertyIndex] == 0))
                     return SetTIMEPropertyValue(InValue, ArrayOfUnitsIndex, IndexOfUnits, InArray);
-                else if (InArray[4] == 1 && InArray[0] == 2)
+                else if (InArray[NumOfModePropertyIndex] == 1 && InArray[TypeOfLineIndex] == 2)
                     return SetFREQUENCYPropertyValue(InValue, ArrayOfUnitsIndex, IndexOfUnits, InArray);
-                else if ((InArray[4] == 2 || InArray[4] == 3) && InArray[0] == 2)
+                else if ((InArray[NumOfModePropertyIndex] == 2 || InArray[NumOfModePropertyIndex] == 3) && InArray[TypeOfLineIndex] == 2)
                     return SetDUTYCYCLEPropertyValue(InValue, ArrayOfUnitsIndex, IndexOfUnits, InArray);
                 else
                 {
-                    if ((InArray[0] == 1) && (InArray[4] == 3))
+                    if ((InArray[TypeOfLineIndex] == 1) && (InArray[NumOfModePropertyIndex] == 3))
                     {
                         Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
@@ -401,8 +401,8 @@ namespace MP8036multi
                 uint TIMEMax = UInt32.MaxValue;
                 // Line type 5 limits time values to 16200 base units. Other lines are bounded only
                 // by the 32-bit range.
-                if (InArray[0] == 5)
-                    TIMEMax = 16200;
+                if (InArray[TypeOfLineIndex] == 5)
+                    TIMEMax = ConstValues.DTPollTimeMax;
                 if (!(InValue >= 0 && InValue <= TIMEMax))
                 {
                     Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
@@ -431,7 +431,7 @@ namespace MP8036multi
                 // The frequency limits follow from a 72 MHz timer clock. 9 MHz means a divide of
                 // 8. The low bound is 72e6/(65536*65536), so the prescaler and counter at 65536
                 // each still give the lowest frequency.
-                if (!(InValue >= 0.016763806343078613 && InValue <= 9000000))
+                if (!(InValue >= ConstValues.PWMFrequencyMin && InValue <= ConstValues.PWMFrequencyMax))
                 {
                     Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                     return false;
@@ -440,7 +440,7 @@ namespace MP8036multi
                 // The total divide is split into prescaler+1 and counter+1, each at most 65536.
                 // Example: 1 kHz gives DSum 72000, which is over 65534. The first exact factor
                 // with quotient <= 65536 is i=1, giving prescaler 1 and counter 35999.
-                double DSum = Math.Round(72000000 / InValue);
+                double DSum = Math.Round(ConstValues.MCUCoreFrequency / InValue);
                 double DPrescalerValue = 0;
                 double DCounterValue = 0;
                 // For a divide up to 65534 no prescaler is needed, and the counter is the divide
@@ -477,11 +477,11 @@ namespace MP8036multi
 
                 // The period and counter top are kept per line and channel, because a later
                 // duty-cycle command needs the counter top value to scale.
-                PWMPeriods[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex] - 1] = 1 / (72000000.0 / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1));
+                PWMPeriods[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex] - 1] = 1 / (ConstValues.MCUCoreFrequency / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1));
                 PWMArrValues[InArray[NumOfLineIndex] - 1, InArray[NumOfPropertyIndex] - 1] = UInt16CounterValue;
 
-                Messages.PWMFrequencySet(Language, 72000000.0 / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1));
-                Messages.PWMFrequencyError(Language, PWMFrequencyError(InValue, 72000000.0 / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1)));
+                Messages.PWMFrequencySet(Language, ConstValues.MCUCoreFrequency / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1));
+                Messages.PWMFrequencyError(Language, PWMFrequencyError(InValue, ConstValues.MCUCoreFrequency / (UInt16PrescalerValue + 1) / (UInt16CounterValue + 1)));
 
                 // Sends the prescaler in bytes 6-7 and the counter in bytes 8-9, each
                 // little-endian.
@@ -504,7 +504,7 @@ namespace MP8036multi
                 UInt16 FilVal = 0;
                 if (UnitsIndex == 0)
                 {
-                    if (InValue > 100)
+                    if (InValue > ConstValues.PWMDutyCyclePercentMax)
                     {
                         Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
@@ -526,13 +526,13 @@ namespace MP8036multi
             }
             static private bool SetValueWithoutUnits(double InValue, byte[] InArray)
             {
-                if (InArray[2] == 0)
+                if (InArray[TypeOfPropertyIndex] == 0)
                 {
-                    if (InArray[0] == 6)
+                    if (InArray[TypeOfLineIndex] == 6)
                     {
                         // A baud rate from 9600 to 1000000 is sent as a 32-bit little-endian
                         // value.
-                        if (!(InValue >= 9600 && InValue <= 1000000))
+                        if (!(InValue >= ConstValues.BaudrateMin && InValue <= ConstValues.BaudrateMax))
                         {
                             Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
@@ -548,7 +548,7 @@ namespace MP8036multi
                             Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                             return false;
                         }
-                        switch (InArray[3])
+                        switch (InArray[NumOfPropertyIndex])
                         {
                             case 0:
                                 if (InValue - Math.Truncate(InValue) != 0)
@@ -566,14 +566,14 @@ namespace MP8036multi
                             case 4:
                                 int IntPart;
                                 int FracPart;
-                                byte Factor = 4;
+                                byte Factor = ConstValues.ADCFracSignsMaxNum;
                                 byte NumOfBytes = 2;
                                 // Properties 3 and 4 carry 2 fraction digits in one byte each. The
                                 // others use 4 digits in two bytes each, with the integer part
                                 // first and then the fraction.
-                                if (InArray[NumOfPropertyIndex] == 3 || InArray[NumOfPropertyIndex] == 4)
+                                if (InArray[NumOfPropertyIndex] == ConstValues.ADCMinPhysIndex || InArray[NumOfPropertyIndex] == ConstValues.ADCMaxPhysIndex)
                                 {
-                                    Factor = 2;
+                                    Factor = ConstValues.ADCPhysFracSignsMaxNum;
                                     NumOfBytes = 1;
                                 }
                                 SplitValueForIntFracParts(InValue, Factor, out IntPart, out FracPart);
@@ -617,9 +617,9 @@ namespace MP8036multi
                 int StrtLen = InputString.Length;
                 // At most 24 characters are sent. Byte StrtIndexInArray holds the length and the
                 // text follows. Characters outside ASCII are replaced in conversion.
-                if (InputString.Length > 24)
+                if (InputString.Length > ConstValues.MesLenMax)
                 {
-                    StrtLen = 24;
+                    StrtLen = ConstValues.MesLenMax;
                     Messages.WarningMesLen(Language, KeyWords.GetWarningMessage(KeyWords.LongStringWarnIndex, Language));
                 }
                 byte[] ASCIIStr = ConvertToAsciiBytes(InputString);
@@ -791,9 +791,9 @@ namespace MP8036multi
                     case 1:
                         return SetRELAYConditionValue(CondCmdParts[0], InArray);
                     case 2:
-                        return SetPWMADCConditionValue(ValToStore, InArray, 0.0, 100.0, 2);
+                        return SetPWMADCConditionValue(ValToStore, InArray, ConstValues.PWMDutyCyclePercentMin, ConstValues.PWMDutyCyclePercentMax, ConstValues.PWMFracSignsMaxNum);
                     case 3:
-                        return SetPWMADCConditionValue(ValToStore, InArray, 0, 4095, 4);
+                        return SetPWMADCConditionValue(ValToStore, InArray, ConstValues.ADCMin, ConstValues.ADCMax, ConstValues.ADCFracSignsMaxNum);
                     case 6:
                     case 8:
                         return SetTimeDateConditionValue(CondCmdParts, InArray);
@@ -926,7 +926,7 @@ namespace MP8036multi
                     byte[] Nums = new byte[2];
                     for (int i = 0; i < ValuesArray.Length; i++)
                     {
-                        if (!ParseByteValue(ValuesArray[i], 1, 7, out Nums[i]))
+                        if (!ParseByteValue(ValuesArray[i], ConstValues.DaysMin, ConstValues.DaysMax, out Nums[i]))
                             return false;
                     }
                     Array.Sort(Nums);
@@ -949,7 +949,7 @@ namespace MP8036multi
                         byte[] Nums = new byte[NumsStrWSep.Length];
                         for (int i = 0; i < NumsStrWSep.Length; i++)
                         {
-                            if (!ParseByteValue(NumsStrWSep[i], 1, 7, out Nums[i]))
+                            if (!ParseByteValue(NumsStrWSep[i], ConstValues.DaysMin, ConstValues.DaysMax, out Nums[i]))
                                 return false;
                             // A day given twice sets its bit once.
                             InArray[ConditionDataIndex] = (byte)(InArray[ConditionDataIndex] | (1 << Nums[i]));
@@ -958,7 +958,7 @@ namespace MP8036multi
                     else
                     {
                         byte Num;
-                        if (!ParseByteValue(ValuesArray[0], 1, 7, out Num))
+                        if (!ParseByteValue(ValuesArray[0], ConstValues.DaysMin, ConstValues.DaysMax, out Num))
                             return false;
                         else InArray[ConditionDataIndex] = (byte)(InArray[ConditionDataIndex] + (1 << Num));
 
@@ -975,7 +975,7 @@ namespace MP8036multi
                     // The range is -55..125 degrees, stored in 1/16-degree steps as 2
                     // little-endian bytes. For example 25.5 gives 408 (0x0198), and a negative
                     // value is sent as its two's complement.
-                    if (!(InValues[i] >= -55 && InValues[i] <= 125))
+                    if (!(InValues[i] >= ConstValues.DTMin && InValues[i] <= ConstValues.DTMax))
                     {
                         Messages.Error(Language, KeyWords.GetErrorMessage(KeyWords.WrongValueErrorIndex, Language));
                         return false;
@@ -988,7 +988,7 @@ namespace MP8036multi
             }
             static private int ConvertToDS18B20Value(double InValue)
             {
-                return Convert.ToInt32(InValue / 0.0625);
+                return Convert.ToInt32(InValue / ConstValues.DS18B20TemStep);
             }
             static private bool ParseByteValue(string StringValue, byte MinValue, byte MaxValue, out byte VarToStore)
             {
@@ -1125,8 +1125,8 @@ namespace MP8036multi
                             return true;
                         break;
                     case 5:
-                        if ((InParam == KeyWords.GetPortWord(Language) && InValue >= 1 && InValue <= 2) ||
-                        (InParam == KeyWords.GetConditionWord(Language) && InValue >= 1 && InValue <= 16))
+                        if ((InParam == KeyWords.GetPortWord(Language) && InValue >= ConstValues.PortNumMin && InValue <= ConstValues.PortNumMax) ||
+                        (InParam == KeyWords.GetConditionWord(Language) && InValue >= ConstValues.ConditionNumMin && InValue <= ConstValues.ConditionNumMax))
                             return true;
                         break;
                 }
