@@ -21,7 +21,7 @@ namespace MP8036multi
             const byte LinePropertyFlag = 0;
             const byte ModePropertyFlag = 1;
             const byte TimePropDataLength = 4;
-            const byte Language = 1;
+            const byte Language = ConstValues.RUS;
             static sbyte[,] LineNumMINsMAXs = new sbyte[7, 2] { { 1, 4 }, { 1, 4 }, { 1, 4 }, { 1, 4 }, { 1, 4 }, { 1, 7 }, { 1, 1 } };
             static sbyte[,] TypeOfPropMINsMAXs = new sbyte[7, 2] { { 1, 8 }, { 1, 8 }, { 1, 8 }, { 0, 1 }, { 0, 1 }, { -1, -1 }, { -1, -1 } };
             static double[,] MeasUnitsCast = new double[6, 5] { { 1, 60, 3600, 0, 0 }, { 1, 1000, 1000000, 0.001, 0 }, { 0, 0.000001, 0.000001, 0.001, 1 }, { 0, 0.000001, 0.000001, 0.001, 1 }, { 1000, 1, 60000, 3600000, 0 }, { 1000, 1, 60000, 3600000, 0 } };

@@ -14,7 +14,7 @@ namespace MP8036multi
         /// </summary>
         private static UsbDeviceFinder MP8036multiFinder = new UsbDeviceFinder(ConstValues.MP8036multi_VID, ConstValues.MP8036multi_PID);
         private static UsbDevice MP8036multiDev;
-        private const byte Language = 1;
+        private const byte Language = ConstValues.RUS;
         private static UsbEndpointWriter MP8036multiWriter;
         private static UsbEndpointReader MP8036multiReader;
         private static ErrorCode MP8036multiUSBWriterError = ErrorCode.None;
