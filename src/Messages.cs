@@ -30,7 +30,6 @@ namespace MP8036multi
             SetErrorColor();
             Console.WriteLine(EnhancedErrors[0] + ErrorMes);
             SetWorkColor();
-            return;
         }
 
         public static void ErrorParam(int CurLanguage, string ErrorParam)
@@ -49,7 +48,6 @@ namespace MP8036multi
             SetErrorColor();
             Console.WriteLine(EnhancedErrors[1] + ErrorParam + "\"");
             SetWorkColor();
-            return;
         }
 
         public static void ErrorParamNum(int CurLanguage, string ErrorParamNum)
@@ -68,7 +66,6 @@ namespace MP8036multi
             SetErrorColor();
             Console.WriteLine(EnhancedErrors[2] + ErrorParamNum + "\"");
             SetWorkColor();
-            return;
         }
 
         public static void ErrorNotSetCondition(int CurLanguage, int ConditionNum, int ModeNum)
@@ -88,7 +85,6 @@ namespace MP8036multi
             // The template's {0} and {1} take the condition and mode numbers, in that order.
             Console.WriteLine(EnhancedErrors[3], ConditionNum, ModeNum);
             SetWorkColor();
-            return;
         }
 
         public static void Warning(int CurLanguage, string WarnMes)
@@ -107,7 +103,6 @@ namespace MP8036multi
             SetWarningColor();
             Console.WriteLine(EnhancedWarnings[0] + WarnMes);
             SetWorkColor();
-            return;
         }
 
         public static void WarningMesLen(int CurLanguage, string WarnMes)
@@ -128,7 +123,6 @@ namespace MP8036multi
             // "{0}" in it prints 24; any other placeholder index throws FormatException.
             Console.WriteLine(EnhancedWarnings[0] + WarnMes, ConstValues.MesLenMax);
             SetWorkColor();
-            return;
         }
 
         public static void PWMFrequencySet(int CurLanguage, double FreqValue)
@@ -148,7 +142,6 @@ namespace MP8036multi
             // The template formats with F4, so 50 prints as "50.0000".
             Console.WriteLine(EnhancedPWM[0], FreqValue);
             SetWorkColor();
-            return;
         }
 
         public static void PWMFrequencyError(int CurLanguage, double FreqError)
@@ -169,7 +162,6 @@ namespace MP8036multi
             // 0.1250 %.
             Console.WriteLine(EnhancedPWM[1], FreqError);
             SetWorkColor();
-            return;
         }
 
         public static void Success(string SuccessMes)
@@ -177,7 +169,6 @@ namespace MP8036multi
             SetSuccessColor();
             Console.WriteLine(SuccessMes);
             SetWorkColor();
-            return;
         }
 
         public static void Info(string InfoMes)
@@ -185,7 +176,6 @@ namespace MP8036multi
             SetInfoColor();
             Console.WriteLine(InfoMes);
             SetWorkColor();
-            return;
         }
 
         public static void Info(string InfoMes, uint Val)
@@ -194,7 +184,6 @@ namespace MP8036multi
             // InfoMes is a format string with Val as argument {0}.
             Console.WriteLine(InfoMes, Val);
             SetWorkColor();
-            return;
         }
 
         public static void Info(uint Val)
@@ -202,7 +191,6 @@ namespace MP8036multi
             SetInfoColor();
             Console.WriteLine(Val);
             SetWorkColor();
-            return;
         }
 
         /// <summary>
@@ -211,31 +199,26 @@ namespace MP8036multi
         public static void SetWorkColor()
         {
             Console.ForegroundColor = ConstValues.WorkColor;
-            return;
         }
 
         public static void SetInfoColor()
         {
             Console.ForegroundColor = ConstValues.InfoColor;
-            return;
         }
 
         private static void SetErrorColor()
         {
             Console.ForegroundColor = ConstValues.ErrorColor;
-            return;
         }
 
         private static void SetSuccessColor()
         {
             Console.ForegroundColor = ConstValues.SuccessColor;
-            return;
         }
 
         private static void SetWarningColor()
         {
             Console.ForegroundColor = ConstValues.WarningColor;
-            return;
         }
     }
 }
